@@ -44,11 +44,11 @@ public class CGEveryplayScreen : MonoBehaviour {
 	}
 
 	public void onShowLastVideoButtonPressed(){
-
+		RecordingController.ShowLastVideo();
 	}
 
 	public void onShowEveryplayScreenButtonPressed ()
 	{
-
+		Everyplay.Show();
 	}
 }

@@ -375,7 +375,7 @@ public class CGProposalPanel : MonoBehaviour, IAds
 		case ProposalMode.FacebookConnect:
 			if (!IAPManager.IsConnected("http://www.google.com"))
 			{
-				GameController.Instance.itemsShop.modalPanel.Show(I2.Loc.ScriptLocalization.Get("modal_bad_internet_connection"), null, I2.Loc.ScriptLocalization.Get("modal_ok"), null, null, null, new Color(1f, 0.26f, 0.52f, 1f));
+				GameController.Instance.canvasGame.modalWindow.Show(I2.Loc.ScriptLocalization.Get("modal_bad_internet_connection"), null, I2.Loc.ScriptLocalization.Get("modal_ok"), null, null, null, new Color(1f, 0.26f, 0.52f, 1f));
 				break;
 			}
 			shouldHideWaitingPanel = true;
@@ -396,7 +396,7 @@ public class CGProposalPanel : MonoBehaviour, IAds
 		case ProposalMode.FacebookShare:
 			if (!IAPManager.IsConnected("http://www.google.com"))
 			{
-				GameController.Instance.itemsShop.modalPanel.Show(I2.Loc.ScriptLocalization.Get("modal_bad_internet_connection"), null, I2.Loc.ScriptLocalization.Get("modal_ok"), null, null, null, new Color(1f, 0.26f, 0.52f, 1f));
+				GameController.Instance.canvasGame.modalWindow.Show(I2.Loc.ScriptLocalization.Get("modal_bad_internet_connection"), null, I2.Loc.ScriptLocalization.Get("modal_ok"), null, null, null, new Color(1f, 0.26f, 0.52f, 1f));
 				break;
 			}
 			shouldHideWaitingPanel = true;
@@ -407,7 +407,7 @@ public class CGProposalPanel : MonoBehaviour, IAds
 		case ProposalMode.TwitterShare:
 			if (!IAPManager.IsConnected("http://www.google.com"))
 			{
-				GameController.Instance.itemsShop.modalPanel.Show(I2.Loc.ScriptLocalization.Get("modal_bad_internet_connection"), null, I2.Loc.ScriptLocalization.Get("modal_ok"), null, null, null, new Color(1f, 0.26f, 0.52f, 1f));
+				GameController.Instance.canvasGame.modalWindow.Show(I2.Loc.ScriptLocalization.Get("modal_bad_internet_connection"), null, I2.Loc.ScriptLocalization.Get("modal_ok"), null, null, null, new Color(1f, 0.26f, 0.52f, 1f));
 				break;
 			}
 			shouldHideWaitingPanel = true;

@@ -16,6 +16,10 @@ public class FBSocialController : MonoBehaviour {
 	// Use this for initialization
 	void Start ()
     {
+		SPFacebook.Instance.OnInitCompleteAction += OnInit;
+		SPFacebook.Instance.OnAuthCompleteAction += OnAuth;
+		SPFacebook.Instance.OnPostingCompleteAction += OnPosted;
+		SPFacebook.Instance.OnFocusChangedAction += OnFocusChanged;
 		SPFacebook.Instance.Init();
 	}
 

@@ -81,7 +81,7 @@ public class ScreenCapture : MonoBehaviour, ITextureIterator
 		Invoke("StartRecording", delay);
 	}
 
-	void StartRecording()
+	public void StartRecording()
 	{
 		ScreenStartMarker = 0;
 		ScreenMarker = ScreenStartMarker;

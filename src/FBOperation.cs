@@ -1,0 +1,5 @@
+public enum FBOperation {
+    InitSDK,
+    Connect,
+    Post
+}

@@ -1,0 +1,10 @@
+public enum ProposalMode {
+    FacebookConnect,
+    WatchAds,
+    FacebookShare,
+    TwitterShare,
+    Record,
+    LoteryPlay,
+    Rate,
+    Empty
+}

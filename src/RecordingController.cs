@@ -1,0 +1,6 @@
+public static class RecordingController {
+
+    public static void ShowLastVideo() {
+        Everyplay.PlayLastRecording();
+    }
+}

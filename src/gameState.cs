@@ -1,0 +1,6 @@
+public enum gameState {
+    prestartGame,
+    startingGame,
+    gameStarted,
+    endGame
+}

@@ -1,0 +1,6 @@
+public enum heroType {
+    Fighter,
+    Dancer,
+    Cowboy,
+    Robot
+}
