@@ -157,6 +157,8 @@ public static class Commands
 				return "animation " + (an.isPlaying ? string.Join(", ", states.Where(s => an.IsPlaying(s.name)).Select(at))
 					: "stopped" + string.Concat(states.Where(s => s.time > 0).Select(s => " " + at(s))));
 			case Camera cam: return "camera " + cam.backgroundColor;
+			case MeshFilter mf when mf.mesh.colors.Length > 0: return "colour " + mf.mesh.colors[0];
+			case AudioSource s: return "audio " + (s.clip == null ? "none" : s.clip.name) + " volume " + s.volume.ToString("0.##", Inv) + (s.mute ? " muted" : "");
 			case MonoBehaviour m when m.GetType().Assembly != typeof(MonoBehaviour).Assembly: return m.GetType().Name + Off(m);
 		}
 		return null;

@@ -88,7 +88,9 @@ public static class Scene
 		for (int i = 0; i < 5; i++)
 		{
 			var star = Add<CGStarRate>("Star" + (i + 1), stars, typeof(BoxCollider));
-			list.Add(Wire(star, "starInd", i, "starColor", Add<SetVertexColor>("Mesh", star.transform)));
+			var mesh = Add<SetVertexColor>("Mesh", star.transform);
+			mesh.GetComponent<MeshFilter>().mesh.vertices = new Vector3[4]; // a placeholder quad, so the star's colour is painted
+			list.Add(Wire(star, "starInd", i, "starColor", mesh));
 		}
 		var cloud = Add<CGRateCloud>("QuoteCloud", rate.transform, typeof(Animator));
 		GameObject scene = Obj("RateScene", null, typeof(RateRoadController), typeof(Animator));
@@ -101,6 +103,8 @@ public static class Scene
 	static CGDeathPhoto DeathPhoto(Transform c)
 	{
 		var photo = Add<CGDeathPhoto>("DeathPhoto", c, typeof(Animator));
+		// The card shown after a run shrinks to its corner once the show clip has played.
+		foreach (string show in new[] { "ShowDeathPhoto", "ShowDeathPhotoBestScore" }) photo.GetComponent<Animator>().transitions[show] = "HideDeathPhoto";
 		Transform card = Obj("deathPhoto", photo.transform).transform;
 		var loading = Fill(Add<CGLoadingPanel>("LoadingPanel", photo.transform));
 		return Hide(Fill(Wire(photo, "deathPhoto", card, "imageAnimator", Add<ImageAnimator>("Photo", card), "LoadingPanel", loading,

@@ -80,6 +80,8 @@ public class CanvasItemsShop : MonoBehaviour {
 		{
 			vehiclesSlider.UnloadRenderScene();
 		}
+		// The vehicle chosen in the carousel is kept.
+		SaveManager.Instance.playersData.SaveData();
 		// Off at once: nothing of the shop updates again before it is destroyed.
 		gameObject.SetActive(false);
 		Destroy(gameObject);

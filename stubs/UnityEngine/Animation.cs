@@ -93,6 +93,8 @@ namespace UnityEngine
 
         // For the player's `show`.
         public string CurrentStateName { get { return state; } }
+        // Set by the player's scene: a state that moves on to another once it has played through (the controller's exit transitions).
+        public Dictionary<string, string> transitions = new Dictionary<string, string>();
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
@@ -110,7 +112,12 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(state, time); }
 
-        internal void Advance(float dt) { if (!stopped && state != null) time += dt; }
+        internal void Advance(float dt)
+        {
+            if (stopped || state == null) return;
+            time += dt;
+            if (time >= 1 && transitions.TryGetValue(state, out string next)) Play(next);
+        }
         internal override void Cloned() { parameters = new Dictionary<string, object>(parameters); }
     }
 
