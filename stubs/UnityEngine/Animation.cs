@@ -54,8 +54,8 @@ namespace UnityEngine
         }
         public void Rewind() { foreach (AnimationState s in states) s.time = 0; }
         public void Rewind(string name) { this[name].time = 0; }
-        // Stops all states where they are.
-        public void Stop() { foreach (AnimationState s in states) s.enabled = false; }
+        // Stops all states and rewinds them, as the engine does.
+        public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0; } }
 
         public void AddClip(AnimationClip clip, string newName)
         {
