@@ -179,18 +179,22 @@ public class SocialTests
 	public void FacebookAndTwitterChainsGoThroughLoginToThePost()
 	{
 		World.Start();
-		var social = Commands.Find("IOSSocialManager");
 		bool? connected = null, fb = null, tw = null;
 		SocialController.Instance.ConnectFacebook(r => connected = r);
 		Assert.True(connected);
-		social.GetComponent<FBSocialController>().Post("fb chain", null, r => fb = r);
+		Assert.True(Logged("[Facebook] Login"));
+		World.Start(); // signed out again: the post chain logs in on its way
+		var social = Commands.Find("IOSSocialManager");
+		float paused = -1; // game time while the dialog has the focus
+		SPFacebook.Instance.OnFocusChangedAction += f => { if (!f) paused = Time.timeScale; };
+		social.GetComponent<FBSocialController>().Post("fb chain", new Texture2D(8, 4), r => fb = r);
 		Assert.True(fb);
-		Assert.True(Logged("[Facebook] Post image: fb chain"));
-		Assert.Equal(1f, Time.timeScale);
-		social.GetComponent<TWSocialController>().Post("tw chain", null, r => tw = r);
+		Assert.True(Logged("[Facebook] Login") && Logged("[Facebook] Post image: fb chain | image 8x4"));
+		Assert.True(paused == 0 && Time.timeScale == 1);
+		social.GetComponent<TWSocialController>().Post("tw chain", new Texture2D(8, 4), r => tw = r);
 		Assert.True(tw);
 		string[] chain = Engine.Log.Where(l => l.StartsWith("[Twitter]")).ToArray();
-		Assert.Equal(new[] { "[Twitter] Init", "[Twitter] Authenticate user", "[Twitter] Post: tw chain | image none" }, chain);
+		Assert.Equal(new[] { "[Twitter] Init", "[Twitter] Authenticate user", "[Twitter] Post: tw chain | image 8x4" }, chain);
 	}
 
 	[Fact]
