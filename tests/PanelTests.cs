@@ -117,6 +117,30 @@ public class PanelTests
 		Assert.False(On("Canvas/WaitingPanel"));
 	}
 
+	[Fact]
+	public void LotteryOfferEndsTheGameAndOpensTheTicketsScreenThroughTheSplash()
+	{
+		World.Start("{\"PlayersData\":{\"gamesPlayed\":3,\"CoinsCount\":100}}");
+		World.Do("call Canvas/ProposalPanel CGProposalPanel.multyPlyerButtonPressed");
+		Assert.Equal(gameState.endGame, GameController.Instance.getCurrentGameState());
+		World.Do("call Canvas/SplashScreen CGSplashScreen.SplashLoad");
+		World.Do("call Canvas/SplashScreen CGSplashScreen.SplashFinished");
+		Assert.True(On("Canvas/TicketsPanel(Clone)"));
+	}
+
+	[Fact]
+	public void RateOfferOpensTheStoreSavesTheFlagAndHides()
+	{
+		World.Start("{\"PlayersData\":{\"gamesPlayed\":20,\"BestPoints\":100,\"LevelPoints\":70}}");
+		Assert.Equal(T("rate_rateus"), Next());
+		World.Do("call Canvas/ProposalPanel CGProposalPanel.multyPlyerButtonPressed");
+		Assert.True(Data.alreadyRated);
+		Assert.Empty(Engine.OpenedUrls);
+		Engine.Run(1.1f);
+		Assert.Equal(new[] { SaveManager.rateURL }, Engine.OpenedUrls);
+		Assert.Equal("AdsPanelHide", State("Canvas/ProposalPanel"));
+	}
+
 	[Theory]
 	[InlineData("facebookSharedCompleted", 60, true)]
 	[InlineData("facebookSharedCompleted", 0, false)]
@@ -272,13 +296,15 @@ public class PanelTests
 	public void CreditsOpenAfterAMomentAndTakeEscapeAwayFromTheSettings()
 	{
 		World.Start();
-		Settings();
+		GameObject listed = Settings().RefreshGOList[0];
 		Set("OnCreditsPressed");
 		Engine.Run(0.1f);
 		Assert.False(On("Canvas/CreditsScreen(Clone)/content"));
 		Engine.Run(0.1f);
 		Assert.True(On("Canvas/CreditsScreen(Clone)/content"));
+		listed.SetActive(false);
 		World.Do("key Escape");
+		Assert.True(listed.activeSelf);
 		Engine.Run(1.2f);
 		Assert.False(Exists("Canvas/CreditsScreen(Clone)"));
 		Assert.True(Exists(S));
@@ -298,18 +324,25 @@ public class PanelTests
 		World.Start();
 		ModalController modal = World.Get<ModalController>("Canvas/ModalWindow");
 		int ran = 0;
-		modal.Show("Sure?", "Yes", null, null, () => ran++, () => ran += 10, Pink);
+		modal.Show("Sure?", "Yes", "No", null, () => ran++, () => ran += 10, Pink);
 		Assert.Equal("Sure?", Text("Canvas/ModalWindow/caption"));
-		Assert.Equal("Yes", Text("Canvas/ModalWindow/buttonLeftText"));
-		Assert.False(On("Canvas/ModalWindow/buttonRight"));
+		Assert.Equal("No", Text("Canvas/ModalWindow/buttonRightText"));
 		Assert.Equal(Pink, World.Get<Image>("Canvas/ModalWindow/backImage").color);
-		World.Do("call Canvas/ModalWindow ModalController.ButtonLeftPressed");
 		World.Do("call Canvas/ModalWindow ModalController.ButtonRightPressed");
-		Assert.Equal(1, ran);
+		Assert.Equal(10, ran);
 		Assert.False(modal.gameObject.activeSelf);
-		modal.Show("Again", null, "OK", null, null, null, Pink);
+		modal.Show("Again", "Yes", null, null, () => ran++, () => ran += 10, Pink);
+		Assert.False(On("Canvas/ModalWindow/buttonRight"));
+		World.Do("call Canvas/ModalWindow ModalController.ButtonRightPressed");
+		World.Do("call Canvas/ModalWindow ModalController.ButtonLeftPressed");
+		Assert.Equal(11, ran);
+		modal.Show("Again", "Yes", null, null, null, null, Pink);
 		World.Do("key Escape");
 		Assert.True(modal.gameObject.activeSelf);
+		Engine.Run(0.1f);
+		Assert.False(modal.gameObject.activeSelf);
+		modal.Show("Once more", null, "OK", null, null, null, Pink);
+		World.Do("key Escape");
 		Engine.Run(0.1f);
 		Assert.False(modal.gameObject.activeSelf);
 	}
