@@ -15,14 +15,6 @@ public class MenuTests
 	static TasksManager Tasks => GameController.Instance.achievmentsManager.tasksManager;
 	static void Touch(string what) => World.Do("call TouchController TouchController." + what);
 
-	// The same data folder, a new world: the engine loads the scene again and the game reads its save.
-	static void Restart()
-	{
-		Engine.Reset(Engine.DataPath);
-		Assert.Null(Commands.Build());
-		Engine.Run(4f);
-	}
-
 	[Fact]
 	public void VersionLabelsShowTheBuildVersionAndTheBottomPanelsFixedOne()
 	{
@@ -155,7 +147,7 @@ public class MenuTests
 		Assert.True(World.Get<AudioSource>("GameController/musicSource").mute);
 		Touch("OnTouchDown");
 		CoinGenerator.Instance.GenerateCoin(Vector3.zero, 5, false, true);
-		Restart();
+		World.Restart();
 		Assert.Equal(21, SaveManager.playersDataSave.gamesPlayed);
 		Assert.Equal("125", Text("Canvas/TopPanel/coinsText"));
 		Assert.Equal("1", Text("Canvas/InfoPanel/currentValueString"));

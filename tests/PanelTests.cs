@@ -50,14 +50,6 @@ public class PanelTests
 		}
 	}
 
-	// The same data folder, a new world.
-	static void Restart()
-	{
-		Engine.Reset(Engine.DataPath);
-		Assert.Null(Commands.Build());
-		Engine.Run(4f);
-	}
-
 	[Fact]
 	public void OfferTakeButtonTurnsAWatchedAdIntoGoldMode()
 	{
@@ -221,7 +213,7 @@ public class PanelTests
 		Set("OnButtonBackPressed");
 		Engine.Run(1.1f);
 		Assert.False(Exists(S));
-		Restart();
+		World.Restart();
 		Assert.Equal(new[] { false, false, false, true, true },
 			new[] { Data.SoundOn, Data.MusicOn, Data.CastShadows, Data.SequenceGen, Data.AutoRecord });
 		Everyplay.RecordingSupported = false;
@@ -259,7 +251,7 @@ public class PanelTests
 		Language(7);
 		Set("OnButtonBackPressed");
 		Assert.Contains("Update languages!!!", Engine.Log);
-		Restart();
+		World.Restart();
 		Assert.Equal("Посмотри видео, чтобы умножить монеты", Offer.proposalText.text);
 		Settings();
 		Assert.Equal("Русский", Text(S + "/languageText"));

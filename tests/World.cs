@@ -13,9 +13,17 @@ public static class World
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		if (saveJson != null) File.WriteAllText(Path.Combine(dir, "save.json"), saveJson);
-		Engine.Reset(dir);
 		Everyplay.Supported = Everyplay.RecordingSupported = true;
 		Billing.Store.Reset();
+		Load(dir, seconds);
+	}
+
+	// The same data folder, a new world: the engine loads the scene again and the game reads its save.
+	public static void Restart() => Load(Engine.DataPath, 4f);
+
+	static void Load(string dir, float seconds)
+	{
+		Engine.Reset(dir);
 		Assert.Null(Commands.Build());
 		Engine.Run(seconds);
 	}
