@@ -41,8 +41,8 @@ public static class Scene
 			"screenCapture", capture, "giphy", gc.GetComponent<GiphyManager>(), "touchController", touch,
 			"vandDammeNode", node, "gameLight", light);
 		Prefabs();
-		// SaveManager is no component: GameController.Awake loads it, so it is ready before every other Awake.
-		Engine.EndLoad(typeof(GameController), typeof(SaveManager));
+		// GameController wakes first: its Awake loads the save, so it is ready before every other Awake.
+		Engine.EndLoad(typeof(GameController));
 	}
 
 	static CanvasGame BuildCanvas(ScreenShotCamera shot)
@@ -54,6 +54,7 @@ public static class Scene
 		var bottom = Fill(Add<CGBottomPanel>("BottomPanel", c, typeof(Animator)));
 		bottom.GPServicesToggle.gameObject.AddComponent<Canvas>();
 		var info = Fill(Add<CGInfoPanelController>("InfoPanel", c, typeof(Animator)));
+		Hide(info.rewardButton);
 		var offer = Fill(Add<CGProposalPanel>("ProposalPanel", c, typeof(Animator)));
 		foreach (Animator flash in new[] { offer.topFlash, offer.bottomFlash }) flash.gameObject.AddComponent<RawImage>();
 		string[] modes = { "Gold", "WatchAds", "Facebook", "Twitter", "Record", "Lottery", "Rate" };

@@ -180,6 +180,7 @@ public class CaptureTests
 		child.layer = 2;
 		kept.layer = 4;
 		Commands.Find("MainCamera").transform.position = new Vector3(1, 2, 3);
+		Commands.Find("ScreenShotCamera").GetComponent<Camera>().backgroundColor = Color.gray;
 		Texture2D got = null;
 		World.Get<ScreenShotCamera>("ScreenShotCamera").MakeScreenShot("Shot", "UI", root, Commands.Find("MainCamera"), t => got = t, kept);
 		Assert.Equal(new[] { 5, 5, 4 }, new[] { root.layer, child.layer, kept.layer });
@@ -187,6 +188,7 @@ public class CaptureTests
 		Assert.Null(got);
 		Engine.Step(1 / 30f);
 		Assert.Equal(256, got.width);
+		Assert.Equal(Color.gray, got.GetPixel(10, 10));
 		Assert.Equal(new[] { 0, 0, 4 }, new[] { root.layer, child.layer, kept.layer });
 		Assert.False(Commands.Find("ScreenShotCamera").activeSelf);
 	}

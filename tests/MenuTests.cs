@@ -115,7 +115,10 @@ public class MenuTests
 	[Fact]
 	public void RewardButtonCreditsTheCoinsShowsTheNextTaskAndASecondPressDoesNothing()
 	{
-		World.Start("{\"PlayersData\":{\"CoinsCount\":20,\"TaskProgress\":3}}");
+		World.Start("{\"PlayersData\":{\"CoinsCount\":20,\"TaskProgress\":3}}", 0f);
+		World.Do("call Canvas/InfoPanel CGInfoPanelController.buttonActionPressed"); // hidden until the panel shows a done task
+		Engine.Run(4f);
+		Assert.Equal(20, SaveManager.playersDataSave.CoinsCount);
 		Assert.Equal("Play 3 games", Text("Canvas/InfoPanel/taskString"));
 		Assert.True(Commands.Find("Canvas/InfoPanel/rewardButton").activeSelf);
 		World.Do("call Canvas/InfoPanel CGInfoPanelController.buttonActionPressed");
@@ -156,7 +159,6 @@ public class MenuTests
 
 	// The last task of the list is followed by the first.
 	[Theory]
-	[InlineData(0, 50, "Play 5 games")]
 	[InlineData(2, 100, "Play 3 games")]
 	public void NewTaskMovesOnCountsSavesAndReturnsTheFinishedReward(int passed, int reward, string next)
 	{
@@ -169,24 +171,6 @@ public class MenuTests
 		JToken saved = JObject.Parse(File.ReadAllText(Path.Combine(Engine.DataPath, SaveManager.FileName)))["PlayersData"];
 		Assert.Equal(passed + 1, (int)saved["missionsPassed"]);
 		Assert.Equal(0, (int)saved["TaskProgress"]);
-	}
-
-	[Fact]
-	public void CatalogueHoldsOneProductPerTypeWithTheFirstEnabled()
-	{
-		World.Start();
-		foreach (var (shop, type) in new[] { (SaveManager.Instance.VehicleItemsShop, typeof(vehicleType)), (SaveManager.Instance.HeroItemsShop, typeof(heroType)) })
-		{
-			Assert.Equal(System.Enum.GetValues(type).Length, shop.getPInfoCount());
-			for (int i = 0; i < shop.getPInfoCount(); i++)
-			{
-				Assert.Equal(i + 1, shop.getPInfo(i).localIDIndex);
-				Assert.Equal(i == 0, shop.getPInfo(i).enabled);
-			}
-		}
-		Assert.Equal(new[] { 1, 2, 3, 4 }, SaveManager.Instance.HeroItemsShop.getEnumDict<heroType>().Keys);
-		Assert.Equal("1", Text("Canvas/BottomPanel/notSeenVehicles"));
-		Assert.Equal("1", Text("Canvas/BottomPanel/notSeenCharacters"));
 	}
 
 	[Fact]

@@ -142,7 +142,6 @@ namespace UnityEngine
     {
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => ReferenceEquals(i.b, this)); }
-        public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => ReferenceEquals(i.b, this) && i.m == methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {

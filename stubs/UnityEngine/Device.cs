@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
-using System.Text;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -16,12 +15,11 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        public static float time { get { return (float)Engine.time; } }
         public static float realtimeSinceStartup { get { return (float)Engine.realtime; } }
         public static int frameCount { get; internal set; }
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
@@ -59,17 +57,14 @@ namespace UnityEngine
 
     public static class Application
     {
-        static string ver;
-        // Default: the game assembly's version (else the program's), as "major.minor.build".
+        // The game assembly's version (else the program's), as "major.minor.build".
         public static string version
         {
             get
             {
-                if (ver != null) return ver;
                 Assembly a = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(x => x.GetName().Name == "Game") ?? Assembly.GetEntryAssembly();
                 return a == null ? "" : a.GetName().Version.ToString(3);
             }
-            set { ver = value; }
         }
         public static string persistentDataPath { get { return Engine.DataPath; } }
         public static int targetFrameRate { get; set; } = -1;
@@ -82,41 +77,21 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1280;
-        public static int height { get; set; } = 720;
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
     }
 
-    public class TextAsset : Object
-    {
-        public byte[] bytes { get; internal set; }
-        public string text { get { return Encoding.UTF8.GetString(bytes); } }
-    }
-
-    // Prefabs the player registered (Engine.RegisterPrefab); text assets from Resources/ beside the program.
+    // Prefabs the player registered (Engine.RegisterPrefab).
     public static class Resources
     {
-        static readonly Dictionary<string, TextAsset> loaded = new Dictionary<string, TextAsset>();
-
         public static T Load<T>(string path) where T : Object
         {
-            if (typeof(T) == typeof(TextAsset)) return (T)(Object)LoadText(path);
             if (!Engine.prefabs.TryGetValue(path, out GameObject g)) return null;
             return g as T ?? g.GetComponent<T>();
         }
 
-        static TextAsset LoadText(string path)
-        {
-            if (loaded.TryGetValue(path, out TextAsset t)) return t;
-            foreach (string ext in new[] { ".txt", ".csv", ".json", ".bytes" })
-            {
-                string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
-                if (File.Exists(file)) return loaded[path] = new TextAsset { objName = Path.GetFileName(path), bytes = File.ReadAllBytes(file) };
-            }
-            return null;
-        }
-
-        // Loaded text assets are read again on their next load.
-        public static void UnloadUnusedAssets() { loaded.Clear(); }
+        // Nothing is loaded but the registered prefabs, which stay.
+        public static void UnloadUnusedAssets() { }
     }
 
     public class WWW

@@ -100,6 +100,7 @@ namespace UnityEngine
                 if (c is Animator an && an.enabled) an.Advance(Time.deltaTime);
             }
             foreach (MonoBehaviour b in Active().OfType<MonoBehaviour>().ToList()) if (Runs(b) && b.started) Msg(b, "LateUpdate");
+            foreach (Camera c in Active().OfType<Camera>().ToList()) if (c.enabled && c.targetTexture != null) c.Render();
             Tick(true);
             foreach (Object o in doomed.ToList()) Kill(o, true);
             doomed.Clear();
