@@ -113,6 +113,7 @@ public class CEGSettingsScreen : MonoBehaviour {
 
     public void ShowOnMainScreen() {
         this.Show();
+        fromMainScreen = true;
     }
 
     public void Hide() {

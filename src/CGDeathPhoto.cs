@@ -309,7 +309,7 @@ public class CGDeathPhoto : MonoBehaviour
 	{
         //переворачиваем карточку
         theAnimator.Play("HideDeathPhotoTap");
-
+        SetPhotoButtons(false);
 
         if (succeed) {
 			GameController.Instance.achievmentsManager.VideoShared();

@@ -155,6 +155,9 @@ public class CGInfoPanelController : MonoBehaviour
         if (!shouldAnimate)
 		{
 			this.gameObject.SetActive(false);
+			// No hide animation will end, so its end runs now and turns touches back on after a
+			// reward whose RewardMission was cancelled above.
+			FinishHideAnimation();
 		}else
 		{
 			this.gameObject.GetComponent<Animator>().Play("TasksPanelHide");

@@ -376,6 +376,7 @@ public class CGProposalPanel : MonoBehaviour, IAds
 			if (!IAPManager.IsConnected("http://www.google.com"))
 			{
 				GameController.Instance.canvasGame.modalWindow.Show(I2.Loc.ScriptLocalization.Get("modal_bad_internet_connection"), null, I2.Loc.ScriptLocalization.Get("modal_ok"), null, null, null, new Color(1f, 0.26f, 0.52f, 1f));
+				buttonPressed = false;
 				break;
 			}
 			shouldHideWaitingPanel = true;
@@ -397,6 +398,7 @@ public class CGProposalPanel : MonoBehaviour, IAds
 			if (!IAPManager.IsConnected("http://www.google.com"))
 			{
 				GameController.Instance.canvasGame.modalWindow.Show(I2.Loc.ScriptLocalization.Get("modal_bad_internet_connection"), null, I2.Loc.ScriptLocalization.Get("modal_ok"), null, null, null, new Color(1f, 0.26f, 0.52f, 1f));
+				buttonPressed = false;
 				break;
 			}
 			shouldHideWaitingPanel = true;
@@ -408,6 +410,7 @@ public class CGProposalPanel : MonoBehaviour, IAds
 			if (!IAPManager.IsConnected("http://www.google.com"))
 			{
 				GameController.Instance.canvasGame.modalWindow.Show(I2.Loc.ScriptLocalization.Get("modal_bad_internet_connection"), null, I2.Loc.ScriptLocalization.Get("modal_ok"), null, null, null, new Color(1f, 0.26f, 0.52f, 1f));
+				buttonPressed = false;
 				break;
 			}
 			shouldHideWaitingPanel = true;

@@ -80,13 +80,13 @@ public class CGRatePanel : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The incremented count is never saved here, so the counter computed below reads the stored
-	/// value.
+	/// Each show raises the stored count, so the counter computed below grows more negative.
 	/// </summary>
 	public void Show()
 	{
 		int RateUsCount = PlayerPrefs.GetInt("RateUsCount", 0);
 		RateUsCount++;
+		PlayerPrefs.SetInt("RateUsCount", RateUsCount);
 
 		UpdateGamesAfterLottery();
 

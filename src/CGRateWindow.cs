@@ -35,6 +35,7 @@ public class CGRateWindow : MonoBehaviour
 		animation.PlayBackward("StripePlay");
 		Invoke("Hide", animation["StripePlay"].length);
 		Application.OpenURL(SaveManager.rateURL);
+		SaveManager.playersDataSave.alreadyRated = true;
 		SaveManager.Instance.playersData.SaveData();
 	}
 }

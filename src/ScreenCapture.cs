@@ -155,19 +155,19 @@ public class ScreenCapture : MonoBehaviour, ITextureIterator
 		return index;
 	}
 
-	public void ApplyTextures(Texture2D textureCombine = null, int offsetY = 0)
+	public void ApplyTextures(Texture2D textureCombine = null, int offsetY = 40)
 	{
-		StartCoroutine(ApplyTexturesFramed(textureCombine));
+		StartCoroutine(ApplyTexturesFramed(textureCombine, offsetY));
 	}
 
-	IEnumerator ApplyTexturesFramed(Texture2D textureCombine)
+	IEnumerator ApplyTexturesFramed(Texture2D textureCombine, int offsetY)
 	{
 		int i = 0;
 		while(i < TexturesCount())
 		{
 			Texture2D tex = GetTexture(i);
 			if(textureCombine!=null)
-				CombineFramesWithTexture(tex, textureCombine, 40);
+				CombineFramesWithTexture(tex, textureCombine, offsetY);
 			// SetPixel and ReadPixels change only the CPU copy; Apply uploads it for display.
 			tex.Apply(false);
 			yield return new WaitForEndOfFrame();

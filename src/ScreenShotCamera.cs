@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -27,18 +28,18 @@ public class ScreenShotCamera : MonoBehaviour
     public void MakeScreenShot(string screenShotFileName, string layerName, GameObject screenObject, GameObject cameraGO, Action<Texture2D> doneCallBack, GameObject notMakeObject = null)
     {
         this.screenShotFileName = screenShotFileName;
-        // Only the root's layer is remembered and later applied to the whole hierarchy.
-        var prevLayer = screenObject.layer;
-        SetLayerRecursively(screenObject.gameObject, LayerMask.NameToLayer(layerName), notMakeObject);
+        // Each object's own layer is remembered and put back after the shot.
+        var prevLayers = new Dictionary<GameObject, int>();
+        SetLayerRecursively(screenObject.gameObject, LayerMask.NameToLayer(layerName), notMakeObject, prevLayers);
         
         this.gameObject.SetActive(true);
         transform.position = cameraGO.transform.position;
         transform.rotation = cameraGO.transform.rotation;
         
-        StartCoroutine(StartMakeScreenShot(prevLayer, screenObject, doneCallBack, notMakeObject));
+        StartCoroutine(StartMakeScreenShot(prevLayers, screenObject, doneCallBack, notMakeObject));
     }
     
-    IEnumerator StartMakeScreenShot(int prevLayer, GameObject screenObject, Action<Texture2D> doneCallBack, GameObject notMakeObject = null)
+    IEnumerator StartMakeScreenShot(Dictionary<GameObject, int> prevLayers, GameObject screenObject, Action<Texture2D> doneCallBack, GameObject notMakeObject = null)
     {
         // Waits for end of frame so the camera has rendered into its target before reading pixels.
         yield return new WaitForEndOfFrame();
@@ -52,7 +53,10 @@ public class ScreenShotCamera : MonoBehaviour
         this.gameObject.SetActive(false);
         
         RenderTexture.active = prevActive;
-        SetLayerRecursively(screenObject.gameObject, prevLayer, notMakeObject);
+        foreach (var prev in prevLayers)
+        {
+            prev.Key.layer = prev.Value;
+        }
         if (doneCallBack !=  null)
         {
             // The same texture object is handed out every time, so the next shot overwrites what
@@ -87,7 +91,7 @@ public class ScreenShotCamera : MonoBehaviour
     }
     
     
-    private void SetLayerRecursively(GameObject obj, int newLayer, GameObject notSetObj)
+    private void SetLayerRecursively(GameObject obj, int newLayer, GameObject notSetObj, Dictionary<GameObject, int> prevLayers)
     {
         if (null == obj)
         {
@@ -97,6 +101,7 @@ public class ScreenShotCamera : MonoBehaviour
         {
             return;
         }
+        prevLayers[obj] = obj.layer;
         obj.layer = newLayer;
         
         // A null child stops the loop and leaves the remaining siblings unchanged.
@@ -105,7 +110,7 @@ public class ScreenShotCamera : MonoBehaviour
             {
                 return;
             }
-            SetLayerRecursively(child.gameObject, newLayer, notSetObj);
+            SetLayerRecursively(child.gameObject, newLayer, notSetObj, prevLayers);
         }
     }
 }

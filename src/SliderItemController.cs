@@ -101,7 +101,7 @@ public class SliderItemController : MonoBehaviour {
         {
             sceneObjectController.SetColored();
         }
-        else if (itemInfo.unlockPInfo == null)
+        else if (itemInfo == null || itemInfo.unlockPInfo == null)
         {
             sceneObjectController.SetGray();
         }

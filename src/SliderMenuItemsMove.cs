@@ -112,11 +112,13 @@ public class SliderMenuItemsMove : MonoBehaviour {
 		{
 			if (currentInertion > 0.05f)
 			{
-				// Below 0.5 the slide hands over to easing toward the closest item, covering a
-				// tenth of the remaining gap each frame.
+				// Below 0.5 the slide hands over to easing toward the next item in the move's
+				// direction, a tenth of the remaining gap each frame, while the inertia runs out.
 				if (currentInertion < 0.5f)
 				{
 					float dxCenter = sliderController.GetDXCenterElement();
+
+					currentInertion -= inertionDecrease;
 					
 					UpdateSliderpos(dxCenter / 10f);
 				}else

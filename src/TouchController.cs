@@ -142,11 +142,11 @@ public class TouchController : MonoBehaviour {
         } else {
             vanDamme.PlayStandDownAnimation();
         }
-        // Same rollback as in OnTouchDown: a refused touch up keeps the previous clip time, here
-        // set before stopping.
+        // Same rollback as in OnTouchDown: a refused touch up stops the clip, which rewinds it,
+        // then puts the previous clip time back.
         if (!result) {
-            this.vanDamme.GetComponent<Animation>()["van_dam_anim"].time = oldTime;
             this.vanDamme.GetComponent<Animation>().Stop();
+            this.vanDamme.GetComponent<Animation>()["van_dam_anim"].time = oldTime;
         }
     }
 

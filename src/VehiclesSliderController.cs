@@ -37,12 +37,12 @@ public class VehiclesSliderController : SliderController {
             vehiclesSkinsList.Add(GameController.Instance.vandDammeNode.GetVehiclePrefab((vehicleType)nVeh, true).GetComponent<TrackController>());
         }
 
-		// Index only advances for items that get built, and a skip jumps past the rest of the loop
-		// body, so skipped products also shift the lookup key.
-		int index = 0;
+		// Index advances for every vehicle, built or skipped, so it stays the vehicle's enum value.
+		int index = -1;
 		itemNodes = new List<SliderItemController>();
 		foreach (var type in vehiclesSkinsList)
 		{
+			index++;
 			GMProductInfo pInfo = null;
 			if (itemTypesPInfos.ContainsKey(index + 1)) {
 				pInfo = itemTypesPInfos[index + 1];
@@ -94,8 +94,6 @@ public class VehiclesSliderController : SliderController {
 		    vehicleSliderItemController.vanDammeNodeController = GameController.Instance.vandDammeNode;
 		    vehicleSliderItemController.SetVehicleModel();
             vehicleSliderItemController.Idle();
-
-            index++;
 
 			Canvas infoCanvas = Instantiate(canvasPrefab.gameObject).GetComponent<Canvas>();
 			infoCanvas.gameObject.transform.SetParent(itemNodeGo.transform);

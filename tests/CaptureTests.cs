@@ -173,7 +173,7 @@ public class CaptureTests
 	}
 
 	[Fact]
-	public void ScreenShotPutsTheObjectOnTheLayerThenRestoresTheRootsLayer()
+	public void ScreenShotPutsTheObjectOnTheLayerThenRestoresEachLayer()
 	{
 		World.Start();
 		GameObject root = Commands.Find(Card), child = Commands.Find(Card + "/deathPhoto/Photo"), kept = Commands.Find(Card + "/LoadingPanel");
@@ -189,7 +189,7 @@ public class CaptureTests
 		Engine.Step(1 / 30f);
 		Assert.Equal(256, got.width);
 		Assert.Equal(Color.gray, got.GetPixel(10, 10));
-		Assert.Equal(new[] { 0, 0, 4 }, new[] { root.layer, child.layer, kept.layer });
+		Assert.Equal(new[] { 0, 2, 4 }, new[] { root.layer, child.layer, kept.layer });
 		Assert.False(Commands.Find("ScreenShotCamera").activeSelf);
 	}
 

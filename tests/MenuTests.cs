@@ -141,6 +141,19 @@ public class MenuTests
 		Assert.True(GameController.Instance.touchController.touchesEnabled);
 	}
 
+	// The shop hides the panel without animation before the reward's own hide has run: touches still come back.
+	[Fact]
+	public void ShopOpenedRightAfterTheRewardLeavesTouchesOn()
+	{
+		World.Start("{\"PlayersData\":{\"TaskProgress\":3}}");
+		World.Do("call Canvas/InfoPanel CGInfoPanelController.buttonActionPressed");
+		World.Do("call Canvas/BottomPanel CGBottomPanel.ShopVehiclesButtonPressed");
+		Engine.Run(0.2f);
+		World.Do("call Canvas/SplashScreen CGSplashScreen.SplashLoad");
+		Engine.Run(1.1f);
+		Assert.True(GameController.Instance.touchController.touchesEnabled);
+	}
+
 	[Fact]
 	public void HandMadeSaveSetsTheStartAndWhatTheGameSavesIsReadBack()
 	{

@@ -130,10 +130,10 @@ public class ShopTests
 	[Fact]
 	public void CarouselBuildsOnlyUnlockedProductsColouredAndBadgedByState()
 	{
-		OpenShop("{'VehicleItemsShop':[{'localIDIndex':4,'locked':true}]}", before: () =>
+		OpenShop("{'VehicleItemsShop':[{'localIDIndex':2,'locked':true}]}", before: () =>
 			SaveManager.Instance.VehicleItemsShop.getPInfo(2).unlockPInfo = SaveManager.Instance.VehicleItemsShop.getPInfo(0));
-		Assert.Equal(new[] { "TruckNode", "BusNode", "TankerNode" }, Slider.itemNodes.Select(n => n.name));
-		Assert.Equal(new[] { Color.white, Color.gray, Color.black }, Slider.itemNodes.Select(n => n.GetComponentInChildren<SetVertexColor>().DeffaultColor));
+		Assert.Equal(new[] { "TruckNode", "TankerNode", "TractorNode" }, Slider.itemNodes.Select(n => n.name));
+		Assert.Equal(new[] { Color.white, Color.black, Color.gray }, Slider.itemNodes.Select(n => n.GetComponentInChildren<SetVertexColor>().DeffaultColor));
 		Assert.Equal(new[] { true, false, false }, Slider.itemNodes.Select(n => n.itemCanvas.gameObject.activeSelf));
 		Assert.Empty(Slider.GetComponentsInChildren<Collider>().Concat<Component>(Slider.GetComponentsInChildren<Rigidbody>()));
 	}
@@ -161,12 +161,12 @@ public class ShopTests
 		Assert.Equal("TractorNode", Centre);
 	}
 
-	// Let go slowly just past the first item: it eases a tenth a frame onto the next item in the drag's direction,
-	// not back onto the closest; held still before letting go, it settles on the closest.
+	// Let go slowly just past the first item: it eases a tenth a frame toward the next item in the drag's direction
+	// while the inertia runs out, then settles back on the closest; held still before letting go, it settles at once.
 	[Theory]
-	[InlineData(0, -0.74f, -2f, vehicleType.Bus)]
+	[InlineData(0, -0.74f, 0f, vehicleType.Truck)]
 	[InlineData(4, -0.54f, 0f, vehicleType.Truck)]
-	public void SlowReleaseSnapsAheadOrAfterAStillHoldToTheClosest(int stillFrames, float next, float end, vehicleType kept)
+	public void SlowReleaseEasesAheadThenSettlesOnTheClosest(int stillFrames, float next, float end, vehicleType kept)
 	{
 		OpenShop(Three);
 		Drag(new float[] { 6, 6 }.Concat(new float[stillFrames]).ToArray());

@@ -77,13 +77,13 @@ public class SocialTests
 	public void RatePanelCloseStoresTheGamesCounter(string close)
 	{
 		ShowRatePanel("{\"PlayersData\":{\"GamesPlayedAfterLottery\":5}}");
-		Assert.Equal(-1, SaveManager.playersDataSave.GamesPlayedAfterLottery);
+		Assert.Equal(-2, SaveManager.playersDataSave.GamesPlayedAfterLottery);
 		SaveManager.playersDataSave.GamesPlayedAfterLottery = 3;
 		SaveManager.Instance.playersData.SaveData();
 		World.Do(close);
 		Assert.Equal("HideRateUs", World.Get<Animator>(Panel).CurrentStateName);
 		SaveManager.Load();
-		Assert.Equal(-1, SaveManager.playersDataSave.GamesPlayedAfterLottery);
+		Assert.Equal(-2, SaveManager.playersDataSave.GamesPlayedAfterLottery);
 		Assert.False(SaveManager.playersDataSave.alreadyRated);
 	}
 

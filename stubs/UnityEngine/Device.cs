@@ -49,6 +49,7 @@ namespace UnityEngine
         static string Get(string key, string kind) { return Values.TryGetValue(key, out string v) && v.StartsWith(kind) ? v.Substring(2) : null; }
 
         public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, "i:"); return v == null ? defaultValue : int.Parse(v); }
+        public static void SetInt(string key, int value) { Set(key, "i:" + value); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, "s:") ?? defaultValue; }
         public static void SetString(string key, string value) { Set(key, "s:" + value); }
     }
