@@ -36,10 +36,10 @@ public class ScreenShotCamera : MonoBehaviour
         transform.position = cameraGO.transform.position;
         transform.rotation = cameraGO.transform.rotation;
         
-        StartCoroutine(StartMakeScreenShot(prevLayers, screenObject, doneCallBack, notMakeObject));
+        StartCoroutine(StartMakeScreenShot(prevLayers, doneCallBack));
     }
     
-    IEnumerator StartMakeScreenShot(Dictionary<GameObject, int> prevLayers, GameObject screenObject, Action<Texture2D> doneCallBack, GameObject notMakeObject = null)
+    IEnumerator StartMakeScreenShot(Dictionary<GameObject, int> prevLayers, Action<Texture2D> doneCallBack)
     {
         // Waits for end of frame so the camera has rendered into its target before reading pixels.
         yield return new WaitForEndOfFrame();
