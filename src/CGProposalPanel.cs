@@ -267,14 +267,14 @@ public class CGProposalPanel : MonoBehaviour, IAds
 			if (currentMode == ProposalMode.Empty)
 			{
 				currentMode = ProposalMode.LoteryPlay;
-				base.gameObject.SetActive(true);
+				gameObject.SetActive(true);
 				SetMode(ProposalMode.LoteryPlay);
-				base.gameObject.GetComponent<Animator>().Play("AdsPanelShow");
+				gameObject.GetComponent<Animator>().Play("AdsPanelShow");
 			}
 			else
 			{
 				currentMode = ProposalMode.LoteryPlay;
-				base.gameObject.GetComponent<Animator>().Play("AdsPanelChange");
+				gameObject.GetComponent<Animator>().Play("AdsPanelChange");
 			}
 		}
 	}
@@ -426,7 +426,7 @@ public class CGProposalPanel : MonoBehaviour, IAds
 			// mid-animation and Show when the animation finishes.
 			GameController.Instance.EndGame(false);
 			GameObject original = Resources.Load<GameObject>("TicketsPanel");
-			CGLuckyTicket component = UnityEngine.Object.Instantiate(original).GetComponent<CGLuckyTicket>();
+			CGLuckyTicket component = Instantiate(original).GetComponent<CGLuckyTicket>();
 			GameController.Instance.canvasGame.SetChild(component.gameObject, true);
 			GameController.Instance.canvasGame.splashScreen.Show(component.Show, component.Load);
 			break;
@@ -578,7 +578,7 @@ public class CGProposalPanel : MonoBehaviour, IAds
 		Debug.Log("sucess callback");
 		isWatchedAds = true;
 		SaveManager.playersDataSave.ProposalWatchedAdsTimestamp = GameTimer.getCurrentDayTimeStamp();
-		base.gameObject.GetComponent<Animator>().Play("AdsPanelChange");
+		gameObject.GetComponent<Animator>().Play("AdsPanelChange");
 		SaveManager.playersDataSave.isGoldMode = true;
 		GameController.Instance.canvasGame.waitingPanel.Hide();
 		shouldHideWaitingPanel = false;
@@ -705,9 +705,9 @@ public class CGProposalPanel : MonoBehaviour, IAds
 	{
 		if (currentMode != ProposalMode.Empty)
 		{
-			base.gameObject.SetActive(false);
-			base.gameObject.SetActive(true);
-			base.gameObject.GetComponent<Animator>().Play("AdsPanelShow", 0, 1f);
+			gameObject.SetActive(false);
+			gameObject.SetActive(true);
+			gameObject.GetComponent<Animator>().Play("AdsPanelShow", 0, 1f);
 		}
 	}
 
@@ -718,8 +718,8 @@ public class CGProposalPanel : MonoBehaviour, IAds
 	/// </summary>
 	public void Show(bool shouldAnim, bool shouldWarn, float delay)
 	{
-		base.gameObject.SetActive(true);
-		base.gameObject.GetComponent<Animator>().enabled = false;
+		gameObject.SetActive(true);
+		gameObject.GetComponent<Animator>().enabled = false;
 		warnAnimation = shouldWarn;
 		buttonPressed = false;
 		if (!isInited)
@@ -748,22 +748,22 @@ public class CGProposalPanel : MonoBehaviour, IAds
 
 	public void ShowAnimation()
 	{
-		base.gameObject.GetComponent<Animator>().enabled = true;
+		gameObject.GetComponent<Animator>().enabled = true;
 		switch (currentMode)
 		{
 		case ProposalMode.WatchAds:
 		case ProposalMode.LoteryPlay:
-			base.gameObject.GetComponent<Animator>().Play("AdsPanelShow");
+			gameObject.GetComponent<Animator>().Play("AdsPanelShow");
 			break;
 		case ProposalMode.FacebookConnect:
 		case ProposalMode.FacebookShare:
 		case ProposalMode.TwitterShare:
 		case ProposalMode.Rate:
-			base.gameObject.GetComponent<Animator>().Play("AdsPanelShowNotWarn");
+			gameObject.GetComponent<Animator>().Play("AdsPanelShowNotWarn");
 			break;
 		default:
 			// Empty or Record has no show animation, so the panel is simply deactivated.
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 			break;
 		}
 		// Texts are reapplied after the animation starts, in case it overwrote them.
@@ -780,15 +780,15 @@ public class CGProposalPanel : MonoBehaviour, IAds
 	{
 		// The panel is moved off-screen first so it is not visible even while the hide animation
 		// is starting.
-		base.gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(-1500f, base.gameObject.GetComponent<RectTransform>().anchoredPosition.y);
+		gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(-1500f, gameObject.GetComponent<RectTransform>().anchoredPosition.y);
 		if (!shouldAnim)
 		{
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 			return;
 		}
 		// Cancels pending shows and hides so they do not reopen or double-hide the panel.
 		CancelInvoke();
-		base.gameObject.GetComponent<Animator>().Play("AdsPanelHide");
+		gameObject.GetComponent<Animator>().Play("AdsPanelHide");
 	}
 
 	public void ShowAnimFinished()
@@ -807,6 +807,6 @@ public class CGProposalPanel : MonoBehaviour, IAds
 
 	public void PlayFlashAudio()
 	{
-		GameController.Instance.audioController.playAudio(base.gameObject, showButton, true);
+		GameController.Instance.audioController.playAudio(gameObject, showButton, true);
 	}
 }

@@ -11,7 +11,7 @@ public class CGRateWindow : MonoBehaviour
 	/// </summary>
 	public void Show()
 	{
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		animation.PlayForward("StripePlay");
 		Invoke("SetIdle", animation["StripePlay"].length + 0.1f);
 	}
@@ -24,7 +24,7 @@ public class CGRateWindow : MonoBehaviour
 
 	public void Hide()
 	{
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	/// <summary>

@@ -25,7 +25,7 @@ public class CGSplashJalnotia : MonoBehaviour
 	{
 		GameController.Instance.StartSplash();
 		GameController.Instance.canvasGame.splashScreen.Show();
-		Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 		// Runs after Destroy is requested, so the unload can release this screen's assets once the
 		// destruction completes.
 		Resources.UnloadUnusedAssets();

@@ -22,7 +22,7 @@ public class CGSplashScreen : MonoBehaviour
 	/// </summary>
 	public void Show(Action finishedAction = null, Action loadAction = null)
 	{
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		// Gray camera mode stops after 0.05 s, presumably once the splash covers the screen.
 		Invoke("CameraMakeColor", 0.05f);
 		this.finishedAction = finishedAction;

@@ -1,7 +1,8 @@
+using UnityEngine;
 using UnityEngine.UI;
 
-[UnityEngine.RequireComponent(typeof(RawImage))]
-public class ImageAnimator : UnityEngine.MonoBehaviour {
+[RequireComponent(typeof(RawImage))]
+public class ImageAnimator : MonoBehaviour {
 	public int EveryFrameAnimate = 1;
 	public float RewindDelay = 1;
 
@@ -49,7 +50,7 @@ public class ImageAnimator : UnityEngine.MonoBehaviour {
 	{
 		if (currentRewindDelay > 0)
 		{
-			currentRewindDelay -= UnityEngine.Time.deltaTime;
+			currentRewindDelay -= Time.deltaTime;
 		}
 		else
 			if (isAnimating || isAnimationOneFrame)

@@ -33,7 +33,7 @@ public class ScreenCapture : MonoBehaviour, ITextureIterator
 	{
 		if (instance!=null)
 		{
-			UnityEngine.Debug.LogError("More than 1 screen captures are on the scene");
+			Debug.LogError("More than 1 screen captures are on the scene");
 		}
 		instance = gameObject.GetComponent<ScreenCapture>();
 		if(initOnStart)

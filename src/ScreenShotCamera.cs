@@ -68,7 +68,7 @@ public class ScreenShotCamera : MonoBehaviour
     private string GetScreenShotPath()
     {
         // The file name gets a .png suffix under the persistent data folder.
-        return System.IO.Path.Combine(Application.persistentDataPath, screenShotFileName) + ".png";
+        return Path.Combine(Application.persistentDataPath, screenShotFileName) + ".png";
     }
     
     private void SaveScreenShotToFile()

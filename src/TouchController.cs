@@ -84,7 +84,7 @@ public class TouchController : MonoBehaviour {
     public void OnTouchDown() {
 
 		if(!touchesEnabled) {return;}
-        if(UnityEngine.Input.touchCount > 1) {
+        if(Input.touchCount > 1) {
             return;
         }
 
@@ -127,7 +127,7 @@ public class TouchController : MonoBehaviour {
 		if (GameController.Instance.getCurrentGameState() != gameState.gameStarted) {
 			return;
 		}
-        if(UnityEngine.Input.touchCount > 1) {
+        if(Input.touchCount > 1) {
             return;
         }
         TouchUpEffect();
