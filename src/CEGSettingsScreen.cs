@@ -150,7 +150,7 @@ public class CEGSettingsScreen : MonoBehaviour {
     }
 
     private void setLanguageText() {
-		languageText.text = I2.Loc.LocalizationManager.GetTermTranslation("language_" + SaveManager.playersDataSave.Language.ToString());
+		languageText.text = I2.Loc.LocalizationManager.GetTermTranslation("language_" + SaveManager.playersDataSave.Language);
     }
 
     private void saveSettingsValues() {

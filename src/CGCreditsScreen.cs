@@ -80,10 +80,9 @@ public class CGCreditsScreen : MonoBehaviour {
         }
 
         if(currentScrollTime > this.scrollStartTime) {
-            float scrollPosition = 0;
             // Moves down one tenth of the scroll range per second; a full scroll from top takes
             // about 10 s.
-            scrollPosition = scroll.verticalNormalizedPosition -= Time.deltaTime/10f;
+            float scrollPosition = scroll.verticalNormalizedPosition -= Time.deltaTime/10f;
 
             if(scrollPosition < 0) {
                 scrollPosition = 0;

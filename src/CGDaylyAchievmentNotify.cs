@@ -26,7 +26,7 @@ public class CGDaylyAchievmentNotify : MonoBehaviour {
         // playing.
         this.theAnimation.Rewind();
         this.theAnimation.Play();
-        this.descriptionText.text = theInfo.Description.ToString();
+        this.descriptionText.text = theInfo.Description;
     }
 
     public void ShowDefault(string text) {

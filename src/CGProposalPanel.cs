@@ -226,7 +226,7 @@ public class CGProposalPanel : MonoBehaviour, IAds
 			// Rating needs the level score to be above 60% of the best score. For example, 70
 			// against 100 gives 0.7, so it qualifies. If BestPoints is 0, float division yields
 			// infinity or NaN rather than throwing.
-			if (!SaveManager.playersDataSave.alreadyRated && (float)SaveManager.playersDataSave.LevelPoints * 1f / (float)SaveManager.playersDataSave.BestPoints > 0.6f && SaveManager.playersDataSave.gamesPlayed > 15 && showRateCounts >= minShowRateCount)
+			if (!SaveManager.playersDataSave.alreadyRated && (float)SaveManager.playersDataSave.LevelPoints / SaveManager.playersDataSave.BestPoints > 0.6f && SaveManager.playersDataSave.gamesPlayed > 15 && showRateCounts >= minShowRateCount)
 			{
 				AvailableModes.Add(ProposalMode.Rate);
 			}
@@ -351,8 +351,8 @@ public class CGProposalPanel : MonoBehaviour, IAds
 			flashButtonAnimator.SetInteger("State", 1);
 			topFlash.gameObject.SetActive(true);
 			bottomFlash.gameObject.SetActive(true);
-			bottomFlash.GetComponent<RawImage>().color = new Color(1f, 1f, 1f, 1f);
-			topFlash.GetComponent<RawImage>().color = new Color(1f, 1f, 1f, 1f);
+			bottomFlash.GetComponent<RawImage>().color = Color.white;
+			topFlash.GetComponent<RawImage>().color = Color.white;
 			break;
 		default:
 			flashButtonAnimator.SetInteger("State", 0);
@@ -510,8 +510,8 @@ public class CGProposalPanel : MonoBehaviour, IAds
 		rewardAmountText.text = string.Empty;
 		panelImage.color = GoldModeColor;
 		buttonImage.sprite = WatchAdsIcon;
-		bottomFlash.GetComponent<RawImage>().color = new Color(1f, 1f, 1f, 1f);
-		topFlash.GetComponent<RawImage>().color = new Color(1f, 1f, 1f, 1f);
+		bottomFlash.GetComponent<RawImage>().color = Color.white;
+		topFlash.GetComponent<RawImage>().color = Color.white;
 	}
 
 	private void setFacebookConnectMode()

@@ -218,7 +218,7 @@ public class CGRatePanel : MonoBehaviour
 		if (prevRateStars < 4)
 		{
 			SendEmail();
-			SaveManager.playersDataSave.alreadyRated = true;;
+			SaveManager.playersDataSave.alreadyRated = true;
 			SaveManager.Instance.playersData.SaveData();
 		}
 		else

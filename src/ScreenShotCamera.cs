@@ -30,7 +30,7 @@ public class ScreenShotCamera : MonoBehaviour
         this.screenShotFileName = screenShotFileName;
         // Each object's own layer is remembered and put back after the shot.
         var prevLayers = new Dictionary<GameObject, int>();
-        SetLayerRecursively(screenObject.gameObject, LayerMask.NameToLayer(layerName), notMakeObject, prevLayers);
+        SetLayerRecursively(screenObject, LayerMask.NameToLayer(layerName), notMakeObject, prevLayers);
         
         this.gameObject.SetActive(true);
         transform.position = cameraGO.transform.position;

@@ -130,8 +130,6 @@ public class SliderMenuItemsMove : MonoBehaviour {
 					
 					UpdateSliderpos(dxPe);
 				}
-
-				float rotate = sliderController.prevClothestGO.RotateGO.transform.position.x;
 			}else
 			{
 				// Once inertia is spent, keeps easing toward the centre and flags the move as the
