@@ -385,10 +385,10 @@ public class CEGSettingsScreen : MonoBehaviour {
     //credits screen
 
     public void OnCreditsPressed() {
-        GameObject speDialog = Resources.Load<GameObject>("CreditsScreen");
+        GameObject creditsPrefab = Resources.Load<GameObject>("CreditsScreen");
         // Kept in creditsScreen so Update can see an open credits screen and ignore Escape while
         // it is shown.
-        this.creditsScreen = Instantiate(speDialog).GetComponent<CGCreditsScreen>();
+        this.creditsScreen = Instantiate(creditsPrefab).GetComponent<CGCreditsScreen>();
         this.creditsScreen.SetHideDeleagate(this.HideCreditsCallback);
         GameController.Instance.canvasGame.SetChild(this.creditsScreen.gameObject, false);
         // Shown after 0.15 s so the instance is parented to the canvas before Show resets its

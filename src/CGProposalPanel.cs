@@ -139,25 +139,25 @@ public class CGProposalPanel : MonoBehaviour, IAds
 	/// </summary>
 	public bool isEnoghItems()
 	{
-		int num = 0;
+		int itemsCount = 0;
 		for (int i = 0; i < SaveManager.Instance.HeroItemsShop.getPInfoCount(); i++)
 		{
 			GMProductInfo pInfo = SaveManager.Instance.HeroItemsShop.getPInfo(i);
 			if (!pInfo.enabled && pInfo.category < 10 && !pInfo.locked)
 			{
-				num++;
+				itemsCount++;
 			}
 		}
 		for (int j = 0; j < SaveManager.Instance.VehicleItemsShop.getPInfoCount(); j++)
 		{
-			GMProductInfo pInfo2 = SaveManager.Instance.VehicleItemsShop.getPInfo(j);
-			if (!pInfo2.enabled && pInfo2.category < 10 && !pInfo2.locked && pInfo2.localIDIndex - 1 != 21)
+			GMProductInfo pInfo = SaveManager.Instance.VehicleItemsShop.getPInfo(j);
+			if (!pInfo.enabled && pInfo.category < 10 && !pInfo.locked && pInfo.localIDIndex - 1 != 21)
 			{
-				num++;
+				itemsCount++;
 			}
 		}
-		Debug.LogError("[Proposal] Items count - " + num);
-		if (num >= 1)
+		Debug.LogError("[Proposal] Items count - " + itemsCount);
+		if (itemsCount >= 1)
 		{
 			return true;
 		}
@@ -425,10 +425,10 @@ public class CGProposalPanel : MonoBehaviour, IAds
 			// The round is ended before the ticket panel loads. The splash screen calls Load
 			// mid-animation and Show when the animation finishes.
 			GameController.Instance.EndGame(false);
-			GameObject original = Resources.Load<GameObject>("TicketsPanel");
-			CGLuckyTicket component = Instantiate(original).GetComponent<CGLuckyTicket>();
-			GameController.Instance.canvasGame.SetChild(component.gameObject, true);
-			GameController.Instance.canvasGame.splashScreen.Show(component.Show, component.Load);
+			GameObject ticketsPanelPrefab = Resources.Load<GameObject>("TicketsPanel");
+			CGLuckyTicket luckyTicket = Instantiate(ticketsPanelPrefab).GetComponent<CGLuckyTicket>();
+			GameController.Instance.canvasGame.SetChild(luckyTicket.gameObject, true);
+			GameController.Instance.canvasGame.splashScreen.Show(luckyTicket.Show, luckyTicket.Load);
 			break;
 		}
 		case ProposalMode.Rate:
