@@ -117,19 +117,18 @@ public class SliderMenuItemsMove : MonoBehaviour {
 				if (currentInertion < 0.5f)
 				{
 					float dxCenter = sliderController.GetDXCenterElement();
-
-					currentInertion -= inertionDecrease;
 					
 					UpdateSliderpos(dxCenter / 10f);
 				}else
 				{
 					
 					float dxPe = currentInertion * inertionSign;
-
-					currentInertion -= inertionDecrease;
 					
 					UpdateSliderpos(dxPe);
 				}
+
+				// Every coasting frame, eased or not, spends one step of the inertia.
+				currentInertion -= inertionDecrease;
 			}else
 			{
 				// Once inertia is spent, keeps easing toward the centre and flags the move as the
